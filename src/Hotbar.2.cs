@@ -4,7 +4,7 @@ using UnityEngine.UI;
 /// <summary>
 /// Shows the equipped item and up to two neighbours on each side, with no wraparound at the ends.
 /// </summary>
-public class Hotbar : MonoBehaviour
+public partial class Hotbar : MonoBehaviour
 {
   [SerializeField]
   private Image centerCell;
