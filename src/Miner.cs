@@ -136,10 +136,10 @@ public class Miner : MonoBehaviour {
 
           Block target = hit.transform.gameObject.GetComponentInParent<Block>();
           if (target != null) {
-            target.Mine();
             // A non-empty alternate is what the player receives in place of the mined block's own
-            // type.
+            // type. It is read before Mine hides the block and its children.
             string alternative = target.GetComponentInChildren<BlockDetails>().alternate;
+            target.Mine();
             if (alternative.Length > 0){
               inventory.AddItem(alternative);
             }
