@@ -34,9 +34,15 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Moves axis by axis, stopping at solid colliders of other objects.</summary>
+    /// <summary>
+    /// Moves axis by axis, stopping at solid colliders of other objects. Grounded when a downward
+    /// move was stopped, or, as Unity's step-down pass finds, when a move with no upward part ends
+    /// on solid ground.
+    /// </summary>
     public class CharacterController : Collider
     {
+        const float StepDown = 0.05f;
+
         public bool isGrounded { get; private set; }
 
         public void Move(Vector3 motion)
@@ -51,6 +57,7 @@ namespace UnityEngine
                 if (axis == 1 && d < 0 && allowed != d) grounded = true;
                 at[axis] += allowed;
             }
+            if (!grounded && motion.y <= 0) grounded = Physics.Sweep(this, at, 1, -StepDown, out _) != -StepDown;
             isGrounded = grounded;
             transform.position = at;
         }
