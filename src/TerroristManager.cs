@@ -29,30 +29,30 @@ public class TerroristManager : MonoBehaviour
         }
         List<Block> l = new List<Block>();
         Block n = block.GetAdjacent(new Vector3(0, 0, 1));
-        if(n != null && n.gameObject.activeSelf && !n.gameObject.GetComponent<Durable>()){
+        if(n != null && n.gameObject.activeSelf && !n.gameObject.GetComponentInChildren<Durable>()){
             l.Add(n);
         }
         n = block.GetAdjacent(new Vector3(0, 0, -1));
-        if(n != null && n.gameObject.activeSelf && !n.gameObject.GetComponent<Durable>())
+        if(n != null && n.gameObject.activeSelf && !n.gameObject.GetComponentInChildren<Durable>())
         {
             l.Add(n);
         }
         n = block.GetAdjacent(new Vector3(0, 1, 0));
-        if(n != null && n.gameObject.activeSelf && !n.gameObject.GetComponent<Durable>()){
+        if(n != null && n.gameObject.activeSelf && !n.gameObject.GetComponentInChildren<Durable>()){
             l.Add(n);
         }
         n = block.GetAdjacent(new Vector3(0, -1, 0));
-        if(n != null && n.gameObject.activeSelf && !n.gameObject.GetComponent<Durable>()){
+        if(n != null && n.gameObject.activeSelf && !n.gameObject.GetComponentInChildren<Durable>()){
             l.Add(n);
         }
         n = block.GetAdjacent(new Vector3(1, 0, 0));
-        if(n != null && n.gameObject.activeSelf  && !n.gameObject.GetComponent<Durable>()){
+        if(n != null && n.gameObject.activeSelf  && !n.gameObject.GetComponentInChildren<Durable>()){
             l.Add(n);
         }
         n = block.GetAdjacent(new Vector3(-1, 0, 0));
-        if(n != null && n.gameObject.activeSelf && !n.gameObject.GetComponent<Durable>()){
+        if(n != null && n.gameObject.activeSelf && !n.gameObject.GetComponentInChildren<Durable>()){
             l.Add(n);
-        }if(n != null && n.gameObject.activeSelf && !n.gameObject.GetComponent<Durable>()){
+        }if(n != null && n.gameObject.activeSelf && !n.gameObject.GetComponentInChildren<Durable>()){
             l.Add(n);
         }
         return l;
