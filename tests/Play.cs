@@ -75,6 +75,12 @@ public abstract class GameTest : IDisposable
 {
     readonly int errors = Host.errors;
 
+    /// <summary>The crafting queue is static, as in Unity; a test starts with it empty.</summary>
+    protected GameTest()
+    {
+        if (PlayerInventory.instance != null) PlayerInventory.ClearCrafting();
+    }
+
     public void Dispose()
     {
         Host.quitRequested = false;
