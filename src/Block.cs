@@ -62,7 +62,7 @@ public class Block : MonoBehaviour
                             new Vector3(1, 0, 0),
                             new Vector3(0, 0, -1),
                             new Vector3(-1, 0, 0),
-                            new Vector3(0, -1, 0)};
+                            new Vector3(0, 1, 0)};
         Block adjBlock;
         foreach(Vector3 adjDir in adjDirs){
             adjBlock = GetAdjacent(adjDir);
