@@ -198,10 +198,10 @@ public class NightTests : GameTest
         Block target = Play.Block(5, -20, 5);
         target.GetAdjacent(new Vector3(1, 0, 0)).Place("metal");
         TerroristManager.Bomb(target, 2);
-        Play.Run("*6");
+        Play.Run("*7");
         Assert.False(target.gameObject.activeSelf);
         Assert.True(target.GetAdjacent(new Vector3(-1, 0, 0)).gameObject.activeSelf);
-        Play.Run("*5");
+        Play.Run("*6");
         Assert.False(target.GetAdjacent(new Vector3(-1, 0, 0)).gameObject.activeSelf);
         Assert.Equal("metal", target.GetAdjacent(new Vector3(1, 0, 0)).typeName);
         Assert.True(target.GetAdjacent(new Vector3(1, 0, 0)).gameObject.activeSelf);
