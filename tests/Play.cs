@@ -33,6 +33,14 @@ static class Play
         Run("*150");
     }
 
+    /// <summary>Opens the inventory panel with the recipe list showing craftable recipes only.</summary>
+    public static void CraftableRecipes()
+    {
+        Run("tab", "");
+        if (!RecipeDisplayManager.craftableMode) Program.Click("Craftable only");
+        Run("");
+    }
+
     public static string File(string name) => Path.Combine(Application.persistentDataPath, name);
     public static string Read(string name) => System.IO.File.ReadAllText(File(name));
 

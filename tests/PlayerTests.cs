@@ -160,9 +160,7 @@ public class PlayerTests : GameTest
         Play.Fresh(5000);
         Play.Items("wood", "pebble", "pebble", "pebble", "pebble");
         Play.Enter();
-        Play.Run("tab", "");
-        if (!RecipeDisplayManager.craftableMode) Program.Click("Craftable only");
-        Play.Run("");
+        Play.CraftableRecipes();
         string screen = Program.Show();
         Assert.Contains("Recipe mode: Craftable only\nRecipe 1 name: planks x2\nRecipe 1 cost: wood | \n", screen);
         Assert.DoesNotContain("Recipe 2 name", screen);

@@ -29,9 +29,7 @@ public class RuleTests : GameTest
         Play.Fresh(5000);
         Play.Items("metal", "metal", "metal", "stick", "wires", "wires", "wires");
         Play.Enter();
-        Play.Run("tab", "");
-        if (!RecipeDisplayManager.craftableMode) Program.Click("Craftable only");
-        Play.Run("");
+        Play.CraftableRecipes();
         string screen = Program.Show();
         Assert.Contains("Recipe 1 name: beam x1\n", screen);
         Assert.Contains("Recipe 2 name: torch x2\n", screen);
