@@ -302,13 +302,9 @@ namespace UnityEngine
 
     public class MonoBehaviour : Behaviour
     {
-        internal bool awoken, started;
+        internal bool awoken;
 
-        internal override void OnCopied()
-        {
-            awoken = false;
-            started = false;
-        }
+        internal override void OnCopied() => awoken = false;
 
         public Coroutine StartCoroutine(IEnumerator routine) => Host.StartCoroutine(this, routine);
     }
