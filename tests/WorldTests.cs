@@ -134,7 +134,7 @@ public class WorldTests : GameTest
         Play.Write("score_data", "7");
         Play.Enter();
         Assert.Contains("Score: Score: 7", Program.Show());
-        Overlord.Drop("sand", new Vector3(12, -12, 12));
+        Overlord.Drop("sand", new Vector3(12, -15, 12));
         Play.Run("d *20");
         foreach (string file in new[] { "PlayerData.savedata", "enemies/enemy_0.enemyData", "drops.randomFileExtension" })
             System.IO.File.Delete(Play.File(file));
