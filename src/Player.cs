@@ -39,8 +39,9 @@ public class Player : MonoBehaviour, PeriodicSaver
     }
 
     if (this.transform.position.y < minY){
-      // Falling under minY is treated as death on the next frame.
+      // Falling under minY is treated as death on the next frame, and saved as Damage saves.
       this.health = -1;
+      Save();
     }
   }
 

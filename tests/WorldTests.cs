@@ -36,6 +36,12 @@ public class WorldTests : GameTest
             Play.Run("");
             Assert.Equal(shown, Program.Click("Continue"));
         }
+        // Falling below minY is a death that is saved at once.
+        Play.Fresh(5000);
+        Play.Enter();
+        Play.Find("Player").transform.position = new Vector3(10, -61, 10);
+        Play.Run("");
+        Assert.Equal(-1, JsonUtility.FromJson<PlayerData>(Play.Read("PlayerData.savedata")).health);
     }
 
     [Fact]
