@@ -31,9 +31,10 @@ public class Enemy : MonoBehaviour, PeriodicSaver
         dataPath = Application.persistentDataPath + "/enemies";
         System.IO.Directory.CreateDirectory(dataPath);
         // Each enemy takes the next number from a static counter, so file names depend on spawn
-        // and load order within a session.
+        // and load order within a session, and saves there at once.
         dataPath = dataPath + "/enemy_" + EnemySpawner.enemyNumber + ".enemyData";
         EnemySpawner.enemyNumber++;
+        Save();
     }
 
     // Update is called once per frame

@@ -58,6 +58,8 @@ public class EnemySpawner : MonoBehaviour
                 System.IO.File.Delete(filePath);
             }else{
                 string json = System.IO.File.ReadAllText(filePath);
+                // The file is not left to be loaded again; the enemy saves under its new number.
+                System.IO.File.Delete(filePath);
                 EnemyData data = JsonUtility.FromJson<EnemyData>(json);
                 // Enemies saved with no health left are not recreated.
                 if(data.health > 0){

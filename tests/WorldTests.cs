@@ -136,7 +136,7 @@ public class WorldTests : GameTest
     public void PlayerEnemiesAndDropsAreSavedEachSecond()
     {
         Play.Fresh(5000);
-        Play.Enemy(0, "turret", new Vector3(3, -10, 3));
+        Play.Enemy(3, "turret", new Vector3(3, -10, 3));
         Play.Write("score_data", "7");
         Play.Enter();
         Assert.Contains("Score: Score: 7", Program.Show());
@@ -153,6 +153,11 @@ public class WorldTests : GameTest
         DropData drops = JsonUtility.FromJson<DropData>(Play.Read("drops.randomFileExtension"));
         Assert.Equal(new[] { "sand" }, drops.items);
         Assert.InRange(Vector3.Distance(Play.Find("drop(Clone)").transform.position, drops.positions[0]), 0, 1);
+        // A loaded enemy moves to its new number at once, and its old file is not loaded again.
+        Host.LoadScene(3);
+        Play.Run("");
+        Assert.Single(Play.All<TurretEnemy>());
+        Assert.Equal(Play.File("enemies/enemy_0.enemyData"), Assert.Single(System.IO.Directory.GetFiles(Play.File("enemies"))));
     }
 
     [Fact]
