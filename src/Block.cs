@@ -45,11 +45,11 @@ public class Block : MonoBehaviour
         }
         if(localPos.z == 0)
         {
-            parentChunk.GetNearChunk(new Vector3(0, 0, 1)).Expose();
+            parentChunk.GetNearChunk(new Vector3(0, 0, -1)).Expose();
         }
         if (localPos.z == 4)
         {
-            parentChunk.GetNearChunk(new Vector3(0, 0, -1)).Expose();
+            parentChunk.GetNearChunk(new Vector3(0, 0, 1)).Expose();
         }
 
         if(parentChunk.IsEmpty())

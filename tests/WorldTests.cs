@@ -130,6 +130,11 @@ public class WorldTests : GameTest
         Assert.All(far.GetComponentsInChildren<Renderer>(), r => Assert.True(r.enabled));
         Play.Run("Mouse_Y=20", "");
         Assert.All(far.GetComponentsInChildren<Renderer>(), r => Assert.False(r.enabled));
+        // A mined block on a chunk's z face exposes the chunk on that side only.
+        Play.Block(11, -34, 10).Mine();
+        Play.Block(16, -34, 14).Mine();
+        Assert.Equal(new[] { true, false, true, false }, new[] { Spawner.instance.GetChunk(2, 7, 1).exposed,
+            Spawner.instance.GetChunk(2, 7, 3).exposed, Spawner.instance.GetChunk(3, 7, 3).exposed, Spawner.instance.GetChunk(3, 7, 1).exposed });
     }
 
     [Fact]
