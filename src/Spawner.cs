@@ -126,7 +126,7 @@ public class Spawner : MonoBehaviour
                         // Percent is chunks done so far over the total, in the same x, z, y order
                         // as the loops. With a 2x2x2 world at x=1, z=0, y=1: (4+0+1)/8 gives 62%.
                         loadingText.text = "Loading . . . " + (int)(100 * (((x * (chunksY * chunksZ)) + (z*chunksY) + y)/ (float)(chunksX * chunksY * chunksZ))) + "%\n" +
-                                           ((x * (chunksY * chunksZ)) + (z*chunksY) + y) + " chunks loaded out of 2800";
+                                           ((x * (chunksY * chunksZ)) + (z*chunksY) + y) + " chunks loaded out of " + (chunksX * chunksY * chunksZ);
                     }
                 }
 

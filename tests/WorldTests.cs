@@ -58,7 +58,7 @@ public class WorldTests : GameTest
         Assert.True(Overlord.paused);
         Assert.Equal(0, Time.timeScale);
         Assert.Null(Play.Find("HUD"));
-        Assert.Matches(@"Loading: Loading \. \. \. [1-9]\d?% \| \d+ chunks", Program.Show());
+        Assert.Matches(@"Loading: Loading \. \. \. [1-9]\d?% \| \d+ chunks loaded out of 128\n", Program.Show());
         while (!Spawner.finishedLoading) Play.Run("");
         Assert.False(Overlord.paused);
         Assert.NotNull(Play.Find("HUD"));
