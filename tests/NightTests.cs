@@ -158,9 +158,13 @@ public class NightTests : GameTest
         Play.Run("w *20", "*50");
         Assert.Equal(new[] { "sand" }, Play.Inventory);
         Assert.Equal(new[] { "deleted", "stone" }, JsonUtility.FromJson<DropData>(Play.Read("drops.randomFileExtension")).items);
+        float resting = Assert.Single(Play.All<DroppedItem>()).transform.position.y;
         Program.Click("Menu");
         Play.Enter();
-        Assert.Equal("stone", Assert.Single(Play.All<DroppedItem>()).item);
+        DroppedItem stone = Assert.Single(Play.All<DroppedItem>());
+        Assert.Equal("stone", stone.item);
+        // A restored drop stays where it rested, above the block under it.
+        Assert.Equal(resting, stone.transform.position.y, 2);
     }
 
     [Fact]
