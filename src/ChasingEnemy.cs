@@ -74,6 +74,10 @@ public class ChasingEnemy : Enemy
         // hidden player leaves the enemy just falling or floating.
         if(CanSeeTarget(eyeballs)){//if player visible, chase
             Move();
+        }else{
+            // A jump ends when the player is lost from sight, so gravity takes over again.
+            jetPackFlames.SetActive(false);
+            jumping = false;
         }
     }
 

@@ -57,6 +57,7 @@ public class NightTests : GameTest
         Play.Enter();
         Overlord.SetRawTime(300);
         Play.NoEnemies();
+        Play.Block(13, -14, 10).Place("stone");
         Player player = HealthText.player;
         int health = player.GetHealth();
         var distances = new System.Collections.Generic.List<float>();
@@ -68,6 +69,12 @@ public class NightTests : GameTest
         Assert.InRange(player.GetHealth(), 1, health - 2);
         Assert.Contains(distances.Zip(distances.Skip(1)), d => d.Second > d.First + 0.05f);
         Assert.Contains(distances.Zip(distances.Skip(1)), d => d.Second < d.First - 0.05f);
+        // Backing into the stone it jumps; with the player out of sight it falls back down.
+        for (int i = 0; i < 300 && Play.Find("flames") == null; i++) Play.Run("");
+        player.transform.position = new Vector3(10, -25, 10);
+        Play.Run("*100");
+        Assert.InRange(Enemy("chaser").transform.position.y, -14, -13);
+        Assert.Null(Play.Find("flames"));
     }
 
     [Fact]
