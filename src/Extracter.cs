@@ -32,9 +32,9 @@ public class Extracter : MonoBehaviour
     this.indicatorPosition = indicator.transform.position;
     indicatorY = indicator.transform.localScale.y;
 
-    // The save key is built from truncated coordinates joined with no separator. For example,
-    // (1,23,4) and (12,3,4) both give "EXTR_1234", so two extracters can share a file.
-    keyCode = "EXTR_" + ((int)this.transform.position.x) + ((int)this.transform.position.y) + ((int)this.transform.position.z);
+    // The save key is built from truncated coordinates joined by underscores, so (1,23,4) and
+    // (12,3,4) give "EXTR_1_23_4" and "EXTR_12_3_4".
+    keyCode = "EXTR_" + ((int)this.transform.position.x) + "_" + ((int)this.transform.position.y) + "_" + ((int)this.transform.position.z);
     Directory.CreateDirectory(Application.persistentDataPath + "/Extracters");
     Load();
     UpdateDisp();

@@ -191,9 +191,18 @@ public class NightTests : GameTest
         Assert.Equal(11, ScoreManager.GetScore());
         Assert.Contains("Score: Score: 11", Program.Show());
         Assert.Equal("stone", Play.All<DroppedItem>()[0].item);
+        // Two extracters whose coordinates run into the same digits keep their own saves.
+        Play.Block(1, -3, 12).Place("extracter");
+        Play.Block(1, -31, 2).Place("extracter");
+        Play.Run("");
+        Play.Block(1, -3, 12).GetComponentInChildren<Extracter>().SetItem();
+        string held = Miner.GetEquippedItemName();
+        Play.Run("");
         Program.Click("Menu");
         Play.Enter();
-        Assert.Equal("stone", Play.All<Extracter>()[0].itemGenerating);
+        Assert.Equal("stone", Play.All<Extracter>().Single(e => e.transform.position == extracter.transform.position).itemGenerating);
+        Assert.Equal(held, Play.Block(1, -3, 12).GetComponentInChildren<Extracter>().itemGenerating);
+        Assert.Equal("empty", Play.Block(1, -31, 2).GetComponentInChildren<Extracter>().itemGenerating);
     }
 
     [Fact]
