@@ -28,10 +28,10 @@ public class HoveringEnemy : Enemy
         
         if(CanSeeTarget(transform)){
             Vector3 dir = target.transform.position - transform.position;
-            // Beyond speed units the direction is normalized to 1 unit per second; within that
-            // range the move grows with distance.
+            // Beyond speed units the move is held to speed units per second; within that range
+            // it grows with distance.
             if(dir.magnitude > speed){
-                dir.Normalize();
+                dir = dir.normalized * speed;
             }
             body.Move(dir * Time.deltaTime);
         }

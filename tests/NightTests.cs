@@ -81,14 +81,16 @@ public class NightTests : GameTest
     public void TheHovererFloatsAndFollowsAndTheTurretsBulletsHurtAndStopAtBlocks()
     {
         Play.Fresh(5000);
-        Play.Enemy(0, "hoverer", new Vector3(15, -10, 14));
+        Play.Enemy(0, "hoverer", new Vector3(19, -10, 19));
         Play.Enemy(1, "turret", new Vector3(10, -8, 12));
         Play.Enter();
         Overlord.SetRawTime(300);
         Play.NoEnemies();
         Vector3 hoverer = Enemy("hoverer").transform.position;
         Assert.InRange(hoverer.y + 14.5f, 1, 3.5f);
-        Assert.True(Vector3.Distance(hoverer, HealthText.player.transform.position) < Vector3.Distance(new Vector3(15, -10, 14), new Vector3(10, -13.5f, 10)));
+        // From 13 units away it closes in at its speed of 5 units a second.
+        Assert.InRange(Vector3.Distance(hoverer, HealthText.player.transform.position), 0, 5);
+        Object.Destroy(Enemy("hoverer"));
         for (int i = 0; i < 300 && HealthText.player.GetHealth() == 10; i++) Play.Run("");
         Assert.Equal(9, HealthText.player.GetHealth());
         for (int i = 0; i < 300 && Play.Find("bullet(Clone)") == null; i++) Play.Run("");
