@@ -119,8 +119,8 @@ public class Water : MonoBehaviour
       }
       if(advance != null && advance.typeName == "small water" && This.typeName != "small water"){
           // A small water block that faces another way is where flows meet, so it becomes full
-          // water.
-          if(advance.transform.rotation.eulerAngles.y != 90 * i){
+          // water. The angle read back is rounded, as it can come back a little off whole degrees.
+          if(Mathf.RoundToInt(advance.transform.rotation.eulerAngles.y) % 360 != 90 * i){
             Vector3 rot = advance.transform.rotation.eulerAngles;
             Debug.Log("" + rot.y + "/" + (90 * i));
             advance.Place("water");

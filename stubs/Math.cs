@@ -202,6 +202,7 @@ namespace UnityEngine
 
         public static float Pow(float f, float p) => (float)Math.Pow(f, p);
         public static float Clamp(float value, float min, float max) => value < min ? min : value > max ? max : value;
+        public static int RoundToInt(float f) => (int)Math.Round(f);
 
         static readonly int[] perm = BuildPermutation();
 
