@@ -305,12 +305,17 @@ public class Chunk : MonoBehaviour
 
     public void Expose(){
         exposed = true;
-        changeLog.exposed = true;
+        // Saved when the flag turns on; generation exposes a chunk once for each open cell.
+        if(!changeLog.exposed){
+            changeLog.exposed = true;
+            SaveDataToFile(savepath, changeLog);
+        }
     }
 
     public void Hide(){
         exposed = false;
         changeLog.exposed = false;
+        SaveDataToFile(savepath, changeLog);
     }
 
     public bool IsEmpty(){

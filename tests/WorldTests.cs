@@ -135,6 +135,10 @@ public class WorldTests : GameTest
         Play.Block(16, -34, 14).Mine();
         Assert.Equal(new[] { true, false, true, false }, new[] { Spawner.instance.GetChunk(2, 7, 1).exposed,
             Spawner.instance.GetChunk(2, 7, 3).exposed, Spawner.instance.GetChunk(3, 7, 3).exposed, Spawner.instance.GetChunk(3, 7, 1).exposed });
+        // The exposure is saved with the chunk, so Continue shows it again.
+        Program.Click("Menu");
+        Play.Enter();
+        Assert.True(Spawner.instance.GetChunk(2, 7, 1).exposed);
     }
 
     [Fact]
