@@ -187,8 +187,8 @@ public class PlayerInventory : MonoBehaviour
             offset = 0;
         }
         // Paging assumes 12 slots and steps back when the page would start past the last item
-        // type; with 12 types, offset 1 is still allowed and shows an empty page.
-        if(offset * 12 > inventory.ItemCount()){//if offset of increase will result in an offset not existing
+        // type; with 12 types, offset 1 steps back to the first page.
+        if(offset > 0 && offset * 12 >= inventory.ItemCount()){//if offset of increase will result in an offset not existing
             offset--;
         }
         RefreshInventory();
