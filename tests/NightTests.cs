@@ -199,10 +199,11 @@ public class NightTests : GameTest
         Play.Run("");
         Play.Block(1, -3, 12).GetComponentInChildren<Extracter>().SetItem();
         string held = Miner.GetEquippedItemName();
+        Vector3 first = extracter.transform.position;
         Play.Run("");
         Program.Click("Menu");
         Play.Enter();
-        Assert.Equal("stone", Play.All<Extracter>().Single(e => e.transform.position == extracter.transform.position).itemGenerating);
+        Assert.Equal("stone", Play.All<Extracter>().Single(e => e.transform.position == first).itemGenerating);
         Assert.Equal(held, Play.Block(1, -3, 12).GetComponentInChildren<Extracter>().itemGenerating);
         Assert.Equal("empty", Play.Block(1, -31, 2).GetComponentInChildren<Extracter>().itemGenerating);
     }
