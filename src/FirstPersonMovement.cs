@@ -20,13 +20,13 @@ public class FirstPersonMovement : MonoBehaviour
     void Update()
     {
         //Left and Right Movement in the direction of the camera
-        float speedZ = Input.GetAxisRaw("Horizontal") * speed * Time.deltaTime;
+        float speedX = Input.GetAxisRaw("Horizontal") * speed * Time.deltaTime;
         
-        //Up and Down Movement in the direction of the camera
-        float speedX = Input.GetAxisRaw("Vertical") * speed * Time.deltaTime;
+        //Forward and Back Movement in the direction of the camera
+        float speedZ = Input.GetAxisRaw("Vertical") * speed * Time.deltaTime;
 
         //Move in Downwards direction to account for gravity
-        controller.Move(transform.TransformDirection(speedZ, Vvelocity * Time.deltaTime, speedX));
+        controller.Move(transform.TransformDirection(speedX, Vvelocity * Time.deltaTime, speedZ));
 
         //Jump
         if(Input.GetKey("space") && controller.isGrounded){
