@@ -81,15 +81,15 @@ public class Water : MonoBehaviour
     if(!isExposed)
       return;
 
-    Block This = this.GetComponentInParent<Block>();
-    if(This == null)
+    Block thisBlock = this.GetComponentInParent<Block>();
+    if(thisBlock == null)
       return;
 
     Vector3[] directions = new Vector3[] { new Vector3(0, 0, 1), new Vector3(1, 0, 0), new Vector3(0, 0, -1), new Vector3(-1, 0, 0), new Vector3(0, -1, 0)};
 
     for (int i = directions.Length - 1; i >= 0; i--){
       Vector3 nextDir = directions[i];
-      Block advance = This.GetAdjacent(nextDir);
+      Block advance = thisBlock.GetAdjacent(nextDir);
       if(advance != null && !advance.gameObject.activeSelf){
         //block found
         if(nextDir.y == -1){
@@ -101,14 +101,14 @@ public class Water : MonoBehaviour
           // Small water never spreads sideways. Full water spreads only onto a solid floor, or
           // next to a solid non-small-water drop, and the rotation records which direction it came
           // from.
-          if((This.typeName != "small water")){
-            Block p = This.GetAdjacent(new Vector3(0, -1, 0));
-            Block q = advance.GetAdjacent(new Vector3(0, -1, 0));
-            if (p != null && p.typeName != "water" && p.typeName != "small water" && p.gameObject.activeSelf){
+          if((thisBlock.typeName != "small water")){
+            Block below = thisBlock.GetAdjacent(new Vector3(0, -1, 0));
+            Block belowAdvance = advance.GetAdjacent(new Vector3(0, -1, 0));
+            if (below != null && below.typeName != "water" && below.typeName != "small water" && below.gameObject.activeSelf){
               advance.Place("small water", 90 * i);
               Debug.Log("case 1");
             }
-            else if(q != null && q.gameObject.activeSelf && q.typeName != "small water"){
+            else if(belowAdvance != null && belowAdvance.gameObject.activeSelf && belowAdvance.typeName != "small water"){
               Debug.Log("case 2");
               advance.Place("small water", 90 * i);
             }
@@ -117,7 +117,7 @@ public class Water : MonoBehaviour
         }
         return;
       }
-      if(advance != null && advance.typeName == "small water" && This.typeName != "small water"){
+      if(advance != null && advance.typeName == "small water" && thisBlock.typeName != "small water"){
           // A small water block that faces another way is where flows meet, so it becomes full
           // water. The angle read back is rounded, as it can come back a little off whole degrees.
           if(Mathf.RoundToInt(advance.transform.rotation.eulerAngles.y) % 360 != 90 * i){
@@ -128,7 +128,7 @@ public class Water : MonoBehaviour
           }
       }
       // Small water that lands on small water fills into full water.
-      if (nextDir.y == -1 && advance != null && This.typeName == "small water" && advance.typeName == "small water"){
+      if (nextDir.y == -1 && advance != null && thisBlock.typeName == "small water" && advance.typeName == "small water"){
         advance.Place("water");
         return;
       }
