@@ -128,12 +128,12 @@ public class ChasingEnemy : Enemy
     /// headroom, and the enemy is grounded; the player directly ahead never counts as an obstacle.
     /// </summary>
     private bool ShouldJump(Vector3 dir){
-        RaycastHit f;
-        if(Physics.Raycast(feet.transform.position, new Vector3(dir.x, 0, dir.z), out f, 1)
+        RaycastHit hit;
+        if(Physics.Raycast(feet.transform.position, new Vector3(dir.x, 0, dir.z), out hit, 1)
         && !Physics.Raycast(transform.position, transform.up, 2)
         && body.isGrounded
         ){
-            if(f.transform.gameObject.GetComponent<Player>()){
+            if(hit.transform.gameObject.GetComponent<Player>()){
                 return false;
             }else{
                 return true;
