@@ -142,8 +142,7 @@ public class CraftingManager : MonoBehaviour
             seek = seek.Substring(0, seek.Length - 1);
         }
         if(craftingRecipes.ContainsKey(seek)){
-            string[] outs = craftingRecipes[seek].Split('/');
-            return outs;
+            return craftingRecipes[seek].Split('/');
         }
         return null;
     }

@@ -43,8 +43,7 @@ public class HoveringEnemy : Enemy
         // Triggers are counted as ground, so the enemy also hovers over trigger volumes such as
         // water.
         if(Physics.Raycast(transform.position, transform.up * -1, out info, Mathf.Infinity, Physics.DefaultRaycastLayers, QueryTriggerInteraction.Collide)){
-            float d = info.distance;
-            return d;
+            return info.distance;
         }
         return -1;
     }

@@ -18,14 +18,12 @@ public class Meteor : MonoBehaviour
 
   void OnCollisionEnter(Collision coll)
   {
-    GameObject hitObj = coll.gameObject;
-    Collide(hitObj);
+    Collide(coll.gameObject);
   }
 
   void OnTriggerEnter(Collider coll)
   {
-    GameObject hitObj = coll.gameObject;
-    Collide(hitObj);
+    Collide(coll.gameObject);
   }
 
   private bool deleted = false;

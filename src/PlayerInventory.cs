@@ -218,7 +218,6 @@ public class PlayerInventory : MonoBehaviour
         if(clickedItemIndex == -1){
             return;
         }
-        string itemToMove = GetItem(clickedItemIndex);
         // A full crafting queue leaves the item in the inventory but still drops the selection.
         if(CraftingManager.AddItemToCrafting(inventory.GetItem(clickedItemIndex))){
             RemoveItem(inventory.GetItem(clickedItemIndex));

@@ -70,8 +70,7 @@ public class Spawner : MonoBehaviour
         int newX = x % 5;
         int newY = y % 5;
         int newZ = z % 5;
-        Block toReturn = c.GetBlock(newX, newY, newZ);
-        return toReturn;
+        return c.GetBlock(newX, newY, newZ);
     }
     IEnumerator GenerateWorld()
     {
@@ -147,6 +146,6 @@ public class Spawner : MonoBehaviour
         loader.Begin();
         finishedLoading = true;
         // Reseeds after generation so later random calls do not follow the world seed.
-        Random.InitState((int)((Time.deltaTime * 12838)));
+        Random.InitState((int)(Time.deltaTime * 12838));
     }
 }
