@@ -208,7 +208,7 @@ public class Chunk : MonoBehaviour
         savepath = Application.persistentDataPath + "/worldSaves/";
         Directory.CreateDirectory(savepath);
         savepath = savepath + identifier + ".savedata";
-        Init(5, 5, 5);
+        Init(Spawner.width, Spawner.height, Spawner.length);
 
         if (!File.Exists(savepath) || Overlord.OverwriteMode)
         {

@@ -26,7 +26,7 @@ public class ChunkBlocks : MonoBehaviour
         for (int x = 0; x < Spawner.width; x ++){
             for (int z = 0; z < Spawner.length; z ++){
 
-                float noiseValue = GetPerlinValue(x + (chunk.GetLocation().x * 5), z + (chunk.GetLocation().z * 5));
+                float noiseValue = GetPerlinValue(x + (chunk.GetLocation().x * Spawner.width), z + (chunk.GetLocation().z * Spawner.length));
                 int height = (int) noiseValue;
                 for(int y = 0; y < Spawner.height; y ++){
                     Vector3 spawnPosition = new Vector3(x, y, z) + transform.position;
@@ -40,7 +40,7 @@ public class ChunkBlocks : MonoBehaviour
 
 
                     // World height counted from the bottom, since chunk y rises downward.
-                    int flippedY = y + (int)((Spawner.instance.chunksY - chunk.GetLocation().y) * 5);
+                    int flippedY = y + (int)((Spawner.instance.chunksY - chunk.GetLocation().y) * Spawner.height);
                     if(flippedY > height){
                         if(flippedY <= waterLevel) {
                             b.SetBlock("water");

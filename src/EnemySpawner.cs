@@ -34,11 +34,11 @@ public class EnemySpawner : MonoBehaviour
     private void Spawn(){
         // Each chunk spans 5 units, so positions fall across the whole map; for example, 4 chunks
         // gives 0 to 20.
-        float x = Random.Range(0, Spawner.instance.chunksX * 5);
-        float z = Random.Range(0, Spawner.instance.chunksZ * 5);
+        float x = Random.Range(0, Spawner.instance.chunksX * Spawner.width);
+        float z = Random.Range(0, Spawner.instance.chunksZ * Spawner.length);
         // Only the first difficulty prefabs can be chosen, so enemies needs at least 4 entries.
         int randIndex = Random.Range(0, difficulty);
-        float y = (int)ChunkBlocks.GetPerlinValue(x, z) - Spawner.instance.chunksY * 5 + 2;
+        float y = (int)ChunkBlocks.GetPerlinValue(x, z) - Spawner.instance.chunksY * Spawner.height + 2;
         Vector3 pos = new Vector3(x, y, z);
         // Spawning is skipped, not retried, when the box at the spawn point overlaps any collider.
         if(!Physics.CheckBox(pos, new Vector3(0.4f, 0.9F, 0.4f))){

@@ -64,12 +64,11 @@ public class Spawner : MonoBehaviour
     /// <param name="z">Number along the z axis</param>
     public Block GetBlock(int x, int y, int z)
     {
-        // Chunk y is counted downward from the top, so y/5 is subtracted from chunksY. Blocks are
-        // 5 per chunk on each axis, matching the static width/height/length.
-        Chunk c = GetChunk(x/5, chunksY-(y/5), z/5);
-        int newX = x % 5;
-        int newY = y % 5;
-        int newZ = z % 5;
+        // Chunk y is counted downward from the top, so y/height is subtracted from chunksY.
+        Chunk c = GetChunk(x/width, chunksY-(y/height), z/length);
+        int newX = x % width;
+        int newY = y % height;
+        int newZ = z % length;
         return c.GetBlock(newX, newY, newZ);
     }
     IEnumerator GenerateWorld()

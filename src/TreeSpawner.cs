@@ -11,9 +11,9 @@ public class TreeSpawner : MonoBehaviour
 	{
 		// Steps of 2 or 3 blocks, keeping a 2-block margin from the world edges so the 5-wide
 		// templates fit.
-		for(int x = 2; x < world.chunksX*5-2; x+=Random.Range(2,4))
+		for(int x = 2; x < world.chunksX*Spawner.width-2; x+=Random.Range(2,4))
 		{
-			for(int z = 2; z < world.chunksZ*5-2; z+=Random.Range(2,4))
+			for(int z = 2; z < world.chunksZ*Spawner.length-2; z+=Random.Range(2,4))
 			{
 				int y = (int)ChunkBlocks.GetPerlinValue(x, z);
 				Block origin = world.GetBlock(x, y+1, z);
