@@ -137,7 +137,7 @@ public class Spawner : MonoBehaviour
         // Trees are placed only after every chunk exists, since they read blocks and write into
         // neighbouring chunks.
         TreeSpawner.world = this;
-        TreeSpawner.Do();
+        TreeSpawner.SpawnTrees();
         foreach (Chunk chunky in world)
         {
             chunky.ApplyChanges();

@@ -7,7 +7,7 @@ public class TreeSpawner : MonoBehaviour
 	public static Spawner world;
 
 	private static int seed = 1729;
-    public static void Do()
+    public static void SpawnTrees()
 	{
 		// Steps of 2 or 3 blocks, keeping a 2-block margin from the world edges so the 5-wide
 		// templates fit.
