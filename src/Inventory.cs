@@ -142,9 +142,9 @@ public class Inventory
 
             //add index2.
             a = ind2;
-            string per = GetItem(index2);
+            string runItem = GetItem(index2);
             // The bounds check stops at the end of the list when run 2 is the last run.
-            while(a < items.Count && items[a] == per){
+            while(a < items.Count && items[a] == runItem){
                 itemSwap.Add(items[a]);
                 a++;
             }
@@ -164,10 +164,10 @@ public class Inventory
 
             //add index1.
             a = ind1;
-            per = GetItem(index1);
+            runItem = GetItem(index1);
             // This has no bounds check; run 1 always comes before run 2, so a differing entry ends
             // it.
-            while(items[a] == per){
+            while(items[a] == runItem){
                 itemSwap.Add(items[a]);
                 a++;
             }
