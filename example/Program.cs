@@ -70,7 +70,9 @@ public static class Program
             Button button = g.GetComponent<Button>();
             if (g.name == name && button != null && button.enabled)
             {
-                button.onClick.Invoke();
+                // Unity's event system logs what a click's listener throws, and the game goes on.
+                try { button.onClick.Invoke(); }
+                catch (Exception e) { Console.Error.WriteLine(e); }
                 return true;
             }
         }
