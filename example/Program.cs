@@ -72,7 +72,7 @@ public static class Program
             {
                 // Unity's event system logs what a click's listener throws, and the game goes on.
                 try { button.onClick.Invoke(); }
-                catch (Exception e) { Console.Error.WriteLine(e); }
+                catch (Exception e) { Debug.LogException(e); }
                 return true;
             }
         }
